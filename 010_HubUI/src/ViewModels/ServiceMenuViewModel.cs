@@ -1,0 +1,101 @@
+using GalaSoft.MvvmLight;
+using Hub.Common.Extensions;
+using Hub.Common.Paths;
+using Hub.Manager.Service;
+using Hub.UI.Views;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.Linq;
+using System.Xml;
+
+namespace Hub.UI.ViewModels
+{
+    public class ServiceMenuViewModel : ViewModelBase
+    {
+        private readonly bool IsDesignMode;
+        private ObservableCollection<CustomServiceGroup> services;
+        private CustomServiceGroup selectedService;
+
+        public ObservableCollection<CustomServiceGroup> Services
+        {
+            get { return services; }
+            set { Set(ref services, value); }
+        }
+
+        public CustomServiceGroup SelectedService
+        {
+            get { return selectedService; }
+            set { Set(ref selectedService, value); }
+        }
+
+        public ServiceMenuViewModel()
+        {
+            // XDesProc is the process name of the XAML designer; the flag is set but not read
+            // anywhere in this class.
+            IsDesignMode = Process.GetCurrentProcess().ProcessName == "XDesProc";
+            Services = GetServicesFromConfig().AsObservableCollection();
+        }
+
+        private IEnumerable<CustomServiceGroup> GetServicesFromConfig()
+        {
+            List<CustomServiceGroup> ret = new List<CustomServiceGroup>();
+
+            // Service names in the file may contain "$$$", which is replaced by this LUID to get
+            // per-user service names.
+            string sluid = ServiceControllerExtentions.GetServiceLUID();
+
+            XmlDocument doc = new XmlDocument();
+            try
+            {
+                doc.Load(Resources.ServicesFile);
+                foreach (XmlNode node in doc.DocumentElement.SelectSingleNode("/services").ChildNodes)
+                {
+                    if (node.Name == "service")
+                    {
+                        string name = node.Attributes["name"]?.InnerText;
+                        // A service node without a name attribute throws here; the outer catch
+                        // then stops the load, returning only the entries read before it.
+                        name = name.Replace("$$$", sluid);
+                        string desc = node.Attributes["desc"]?.InnerText;
+                        // When no description is given, the service name is shown instead.
+                        if (desc == null) desc = name;
+                        // A missing or unparsable noStart attribute leaves noStart false.
+                        bool.TryParse(node.Attributes["noStart"]?.InnerText, out bool noStart);
+
+                        var tmp = new CustomServiceGroup(desc, new ServiceControllerDetail[]
+                        {
+                            new ServiceControllerDetail(ServiceControllerExtentions.GetServiceIfExists(name))
+                            {
+                                DoNotStart = noStart
+                            }
+                        });
+                        ret.Add(tmp);
+                    }
+
+                    if (node.Name == "group")
+                    {
+                        string desc = node.Attributes["desc"]?.InnerText;
+
+                        // Every child of a group is taken as a service, whatever its node name.
+                        var tmp = new CustomServiceGroup(desc, node.ChildNodes.Cast<XmlNode>().Select(x =>
+                        {
+                            bool.TryParse(x.Attributes["noStart"]?.InnerText, out bool noStart);
+                            string duuid = x.Attributes["name"]?.InnerText.Replace("$$$", sluid);
+
+                            return new ServiceControllerDetail(ServiceControllerExtentions.GetServiceIfExists(duuid))
+                            {
+                                DoNotStart = noStart
+                            };
+                        }).ToArray());
+                        ret.Add(tmp);
+                    }
+                }
+            }
+            catch (Exception) { }
+
+            return ret;
+        }
+    }
+}
