@@ -16,7 +16,7 @@ namespace Hub.Common
         private readonly string configPath;
         private readonly string suffix;
 
-        public SettingsReader(string configPath, string suffix = nameof(Settings))
+        public SettingsReader(string configPath, string suffix = "Settings")
         {
             this.configPath = configPath;
             this.suffix = suffix;
