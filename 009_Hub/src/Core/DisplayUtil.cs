@@ -1,7 +1,6 @@
 using System;
 using System.Management;
 using System.Runtime.InteropServices;
-using PInvoke;
 
 namespace Hub.Core
 {
