@@ -16,7 +16,7 @@ namespace PresenceProxy
             {
                 p.StartInfo.UseShellExecute = true;
                 p.StartInfo.FileName = Path.Combine(path, "presence\\presence.exe");
-                p.StartInfo.WorkingDirectory = Path.Combine(path, "presence\\");
+                p.StartInfo.WorkingDirectory = Path.Combine(path, "presence");
                 p.StartInfo.Arguments = string.Join(" ", args);
                 p.StartInfo.CreateNoWindow = true;
                 // Any start failure is swallowed, so the launcher exits silently.
