@@ -1,5 +1,7 @@
+using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 // The tests share the programs' fixed state (registry keys, shared state, settings file).
@@ -12,18 +14,20 @@ namespace Hub.Tests
     /// </summary>
     static class Programs
     {
-        public static string Bin { get; } = FindBin();
+        public static string Root { get; } = FindRoot();
+        public static string Bin { get; } = Path.Combine(Root, "bin");
 
-        static string FindBin()
+        static string FindRoot()
         {
             // CodeBase, since the runner may load a shadow copy from elsewhere.
             var dir = new DirectoryInfo(Path.GetDirectoryName(new System.Uri(typeof(Programs).Assembly.CodeBase).LocalPath));
             while (!File.Exists(Path.Combine(dir.FullName, "Hub.sln")))
                 dir = dir.Parent;
-            return Path.Combine(dir.FullName, "bin");
+            return dir.FullName;
         }
 
-        public static Process Start(string program, string arguments, string workingDirectory)
+        /// <param name="searchFirst">A folder put first on PATH for the program.</param>
+        public static Process Start(string program, string arguments, string workingDirectory, string searchFirst = null)
         {
             var info = new ProcessStartInfo("mono", $"\"{Path.Combine(Bin, program)}\" {arguments}")
             {
@@ -32,6 +36,8 @@ namespace Hub.Tests
                 WorkingDirectory = workingDirectory,
             };
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            if (searchFirst != null)
+                info.EnvironmentVariables["PATH"] = searchFirst + Path.PathSeparator + info.EnvironmentVariables["PATH"];
             return Process.Start(info);
         }
 
@@ -42,6 +48,19 @@ namespace Hub.Tests
                 var output = process.StandardOutput.ReadToEnd();
                 Assert.True(process.WaitForExit(60000), program + " did not exit");
                 return output;
+            }
+        }
+
+        /// <summary>
+        /// Waits up to 30 seconds for what a program does after it has started.
+        /// </summary>
+        public static void WaitFor(Func<bool> condition, string what)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "timed out waiting for " + what);
+                Thread.Sleep(100);
             }
         }
     }
