@@ -22,7 +22,7 @@ using TrackBar = System.Windows.Controls.Slider;
 using Screen = System.Windows.Forms.Screen;
 using Message = System.Windows.Forms.Message;
 using Point = System.Drawing.Point;
-using Hub.GUI;
+using HotkeyAgentLL;
 
 namespace Hub.Core.KeyboardHook
 {

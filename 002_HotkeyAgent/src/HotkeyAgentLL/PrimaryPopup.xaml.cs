@@ -2,7 +2,6 @@ using System.Collections.Concurrent;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Hub.Common.Interfaces;
 
 namespace HotkeyAgentLL
 {
