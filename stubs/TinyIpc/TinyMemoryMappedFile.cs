@@ -1,8 +1,8 @@
 // Stand-in for the TinyIpc package (not served here), with only the members the suite calls.
 // The state named N is kept in the file <temp folder>/TinyIpc/N (Path.GetTempPath()): an 8-byte
-// write counter, then the bytes last written. Every read and write holds a lock on N.lock beside
-// it, so a read-modify-write is whole across processes. Each open instance polls the counter and
-// raises FileUpdated when another instance has written.
+// write counter, then the bytes last written; a write creates it. Every read and write holds a
+// lock on the file's first byte, so a read-modify-write is whole across processes. Each open
+// instance polls the counter and raises FileUpdated when another instance has written.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -37,17 +37,17 @@ namespace TinyIpc.IO
 			// File locks do not keep two threads of one process apart, so the process shares one
 			// monitor per name as well.
 			localLock = localLocks.GetOrAdd(path, _ => new object());
-			seenVersion = Locked(stream => ReadVersion(stream));
+			seenVersion = LockedRead(ReadVersion, 0L);
 			new Thread(Poll) { IsBackground = true, Name = "TinyIpc " + name }.Start();
 		}
 
-		public byte[] Read() => Locked(stream => ReadData(stream));
+		public byte[] Read() => LockedRead(ReadData, new byte[0]);
 
 		public void Write(byte[] data) => ReadWrite(_ => data);
 
 		public void ReadWrite(Func<byte[], byte[]> updateFunc)
 		{
-			Locked(stream =>
+			Locked(FileMode.OpenOrCreate, stream =>
 			{
 				var data = updateFunc(ReadData(stream)) ?? new byte[0];
 				var version = ReadVersion(stream) + 1;
@@ -67,29 +67,44 @@ namespace TinyIpc.IO
 			while (!disposed)
 			{
 				Thread.Sleep(PollMilliseconds);
-				var updated = Locked(stream =>
+				bool updated;
+				lock (localLock)
 				{
-					var version = ReadVersion(stream);
-					var changed = version != seenVersion;
+					var version = LockedRead(ReadVersion, 0L);
+					updated = version != seenVersion;
 					seenVersion = version;
-					return changed;
-				});
+				}
 				if (updated)
 					FileUpdated?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
-		private T Locked<T>(Func<FileStream, T> action)
+		/// <summary>
+		/// A state that was never written reads as the given value, and stays without a file.
+		/// </summary>
+		private T LockedRead<T>(Func<FileStream, T> action, T missing)
+		{
+			try
+			{
+				return Locked(FileMode.Open, action);
+			}
+			catch (Exception e) when (e is FileNotFoundException || e is DirectoryNotFoundException)
+			{
+				return missing;
+			}
+		}
+
+		private T Locked<T>(FileMode mode, Func<FileStream, T> action)
 		{
 			lock (localLock)
 			{
-				using (var lockFile = new FileStream(path + ".lock", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+				using (var stream = new FileStream(path, mode, FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete))
 				{
 					while (true)
 					{
 						try
 						{
-							lockFile.Lock(0, 1);
+							stream.Lock(0, 1);
 							break;
 						}
 						catch (IOException)
@@ -99,12 +114,11 @@ namespace TinyIpc.IO
 					}
 					try
 					{
-						using (var stream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
-							return action(stream);
+						return action(stream);
 					}
 					finally
 					{
-						lockFile.Unlock(0, 1);
+						stream.Unlock(0, 1);
 					}
 				}
 			}
