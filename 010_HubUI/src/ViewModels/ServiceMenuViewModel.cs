@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight;
 using Hub.Common.Extensions;
-using Hub.Common.Paths;
+using static Hub.Common.Paths;
 using Hub.Manager.Service;
 using Hub.UI.Views;
 using System;

@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using Hub.Common;
 using Hub.Common.Menu;
-using Hub.Common.Paths;
 using Hub.UI.Views;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -15,7 +14,7 @@ namespace Hub.UI.ViewModels
         public SettingsMenuViewModel()
         {
             // The reader is shared only with the autostart page.
-            ISettingsReader reader = new SettingsReader(Settings.SettingsFile, "Settings");
+            ISettingsReader reader = new SettingsReader(Paths.SettingsFile, "Settings");
             MenuItems = new ObservableCollection<MenuItem>()
             {
                 new MenuItem{Name="Installs", ImageSource=URIs.Icon("installs"), Content=new InstallsView{DataContext=new InstallsViewModel() }},
