@@ -1,0 +1,9 @@
+using GalaSoft.MvvmLight;
+
+namespace Hub.UI.ViewModels.Dialogs
+{
+    public class YesNoDialogViewModel : ViewModelBase
+    {
+        public string QuestionText { get; set; }
+    }
+}

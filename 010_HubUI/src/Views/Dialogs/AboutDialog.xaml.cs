@@ -1,0 +1,10 @@
+namespace Hub.UI.Views.Dialogs
+{
+    public partial class AboutDialog
+    {
+        public AboutDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Hub.UI.Views.Dialogs
+{
+    public partial class YesNoDialog
+    {
+        public YesNoDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}

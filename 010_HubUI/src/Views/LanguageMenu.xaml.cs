@@ -1,0 +1,10 @@
+namespace Hub.UI.Views
+{
+    public partial class LanguageMenu
+    {
+        public LanguageMenu()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Hub.UI.Views
+{
+    public partial class MiscMenu
+    {
+        public MiscMenu()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Hub.UI.Views
+{
+    public partial class PowerplanMenu
+    {
+        public PowerplanMenu()
+        {
+            InitializeComponent();
+        }
+    }
+}
