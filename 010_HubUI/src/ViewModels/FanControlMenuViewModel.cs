@@ -53,8 +53,9 @@ namespace Hub.UI.ViewModels
                     lock (speedValueLock)
                     {
                         // Wait returns true when pulsed by a newer value, which skips this
-                        // now-stale write.
-                        if (!Monitor.Wait(speedValueLock, 500))
+                        // now-stale write; a pulse sent before this task began waiting is missed,
+                        // so the value is compared as well.
+                        if (!Monitor.Wait(speedValueLock, 500) && value == speedValue)
                         {
                             fanConnection.ModifyObj<FanControlServiceInterface>((data) =>
                             {
