@@ -1,5 +1,4 @@
 using Hub.Core.InstallService;
-using Microsoft.Win32;
 using Xunit;
 
 namespace Hub.Tests
@@ -11,22 +10,15 @@ namespace Hub.Tests
         {
             using (var install = new StandInInstall())
             {
-                using (var brasarix = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\AV Daldetor\Brasarix"))
-                    brasarix.SetValue("Install Bases", install.Base + ";");
-                try
-                {
-                    var found = Assert.Single(BrasarixInstallService.GetLocalInstalls(true));
-                    Assert.Equal(new BrasarixVersionNumberModel("5.2.11"), found.Version);
-                    Assert.Null(BrasarixInstallService.GetGlobalVersion());
+                install.RegisterInstallBase();
 
-                    BrasarixInstallService.SetGlobalVersion(found);
+                var found = Assert.Single(BrasarixInstallService.GetLocalInstalls(true));
+                Assert.Equal(new BrasarixVersionNumberModel("5.2.11"), found.Version);
+                Assert.Null(BrasarixInstallService.GetGlobalVersion());
 
-                    Assert.Equal(install.Exe, BrasarixInstallService.GetGlobalVersion().ExePath);
-                }
-                finally
-                {
-                    Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\AV Daldetor");
-                }
+                BrasarixInstallService.SetGlobalVersion(found);
+
+                Assert.Equal(install.Exe, BrasarixInstallService.GetGlobalVersion().ExePath);
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -61,6 +62,8 @@ namespace Hub.Tests
         [Fact]
         public void LaunchpadStartsTheAutostartEntriesOfTheSettingsFile()
         {
+            var vendorFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "AV Daldetor");
+            var made = !Directory.Exists(vendorFolder);
             var kept = File.Exists(Paths.SettingsFile) ? File.ReadAllText(Paths.SettingsFile) : null;
             Directory.CreateDirectory(Paths.DataFolder);
             using (var folder = new TempFolder())
@@ -78,7 +81,9 @@ namespace Hub.Tests
                 }
                 finally
                 {
-                    if (kept == null)
+                    if (made)
+                        Directory.Delete(vendorFolder, true);
+                    else if (kept == null)
                         File.Delete(Paths.SettingsFile);
                     else
                         File.WriteAllText(Paths.SettingsFile, kept);
@@ -117,6 +122,7 @@ namespace Hub.Tests
                 {
                     fanControl.Kill();
                     File.Delete(log);
+                    TempFolder.RemoveSharedState("HubFanControl");
                 }
             }
         }

@@ -6,7 +6,8 @@ namespace Hub.Tests
 {
     /// <summary>
     /// The Brasarix stand-in installed in a temp folder as build_5-2-11\brasarix.exe, with its copy
-    /// as presence\presence.exe. Dispose removes the folder and the .avp registration.
+    /// as presence\presence.exe. Dispose removes the folder, the .avp registration and the install
+    /// base.
     /// </summary>
     sealed class StandInInstall : IDisposable
     {
@@ -29,8 +30,18 @@ namespace Hub.Tests
         /// </summary>
         public string StartedLog(string folder = "") => Path.Combine(Path.GetDirectoryName(Exe), folder, "started.log");
 
+        /// <summary>
+        /// Names the folder as the install base where the install service looks for versions.
+        /// </summary>
+        public void RegisterInstallBase()
+        {
+            using (var brasarix = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\AV Daldetor\Brasarix"))
+                brasarix.SetValue("Install Bases", Base + ";");
+        }
+
         public void Dispose()
         {
+            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\AV Daldetor", false);
             Registry.ClassesRoot.DeleteSubKeyTree(".avp", false);
             Registry.ClassesRoot.DeleteSubKeyTree("avpfile", false);
             folder.Dispose();

@@ -15,5 +15,10 @@ namespace Hub.Tests
         public string File(string name) => System.IO.Path.Combine(Path, name);
 
         public void Dispose() => Directory.Delete(Path, true);
+
+        /// <summary>
+        /// Removes the file of the shared state (TinyMemoryMappedFile) of that name.
+        /// </summary>
+        public static void RemoveSharedState(string name) => System.IO.File.Delete(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TinyIpc", name));
     }
 }
