@@ -89,6 +89,24 @@ class MainWindowViewModel : MenuViewModelBase
         {
             new MenuItem
             {
+                Name = "Hello",
+                ImageSource = URIs.Icon("hello"),
+                Content = new GenericMenuView
+                {
+                    DataContext = new HelloMenuViewModel()
+                }
+            },
+            new MenuItem
+            {
+                Name = "Hub",
+                ImageSource = URIs.Icon("installs"),
+                Content = new GenericMenuView
+                {
+                    DataContext = new HubViewModel()
+                }
+            },
+            new MenuItem
+            {
                 Name = "Settings",
                 ImageSource = URIs.Icon("gear"),
                 Content = new GenericMenuView
