@@ -15,7 +15,7 @@ namespace Hub.Core
         {
             var progId = ReadDefault(ext);
             var command = progId == null ? null : ReadDefault(progId + @"\shell\open\command");
-            if (string.IsNullOrEmpty(command))
+            if (command == null)
                 return null;
             // "C:\Apps\brasarix.exe" "%1" gives C:\Apps\brasarix.exe.
             return command.StartsWith("\"") ? command.Substring(1, command.IndexOf('"', 1) - 1) : command.Replace("%1", "").Trim();

@@ -66,6 +66,8 @@ namespace Hub.UI.ViewModels
             {
                 var installs = (await BrasarixInstallService.GetLocalInstallsAsync()).ToList();
                 var global = BrasarixInstallService.GetGlobalVersion();
+                foreach (var replaced in LocalInstallations)
+                    applications.Remove(replaced);
                 LocalInstallations.Clear();
                 foreach (var install in installs)
                     LocalInstallations.Add(Track(install));
