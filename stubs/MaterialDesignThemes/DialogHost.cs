@@ -1,6 +1,7 @@
 // Stand-in for MaterialDesignThemes' DialogHost (the package is not served here), with only the
 // members the suite calls. A DialogHost holds a window's content; Show lays a dialog over the host
-// with that Identifier and completes with the parameter of the CloseDialogCommand that closes it.
+// with that Identifier, disabling the host's other content until it closes, and completes with the
+// parameter of the CloseDialogCommand that closes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,6 +64,9 @@ namespace MaterialDesignThemes.Wpf
                     Child = new ContentControl { Content = content },
                 },
             };
+            // As under a modal dialog, the host's other content takes no input while the dialog is open.
+            foreach (UIElement child in Children)
+                child.IsEnabled = false;
             SetRowSpan(overlay, Math.Max(1, RowDefinitions.Count));
             SetColumnSpan(overlay, Math.Max(1, ColumnDefinitions.Count));
             Children.Add(overlay);
@@ -76,6 +80,8 @@ namespace MaterialDesignThemes.Wpf
                 return;
             Children.Remove(overlay);
             overlay = null;
+            foreach (UIElement child in Children)
+                child.IsEnabled = true;
             result.SetResult(parameter);
         }
     }

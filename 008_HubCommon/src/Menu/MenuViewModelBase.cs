@@ -26,7 +26,7 @@ namespace Hub.Common.Menu
 		{
 			var navPathElements = navPath.Split('.');
 			var menuItem = MenuItems.FirstOrDefault(x => x.Name == navPathElements[0]);
-			Set(ref selectedMenuItem, menuItem);
+			Set(nameof(SelectedMenuItem), ref selectedMenuItem, menuItem);
 			menuItem.InvokeSelectionCallback(navPathElements.Skip(1).ToArray());
 		}
 		public void OnSelect(string[] args)

@@ -34,7 +34,7 @@ public class CustomServiceGroup : ObservableObject
             return _val;
         }
         // The assigned value is never stored. Setting it starts or stops the group on a background
-        // task, then raises IsRunning so the getter re-reads the real service states.
+        // task, then raises IsRunning and ButtonText so the getters re-read the real service states.
         set
         {
             var val = value;
@@ -66,6 +66,7 @@ public class CustomServiceGroup : ObservableObject
                 });
 
                 RaisePropertyChanged("IsRunning");
+                RaisePropertyChanged("ButtonText");
             });
         }
     }
