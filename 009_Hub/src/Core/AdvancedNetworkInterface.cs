@@ -1,4 +1,5 @@
 using Microsoft.Win32;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Management;
@@ -18,8 +19,14 @@ namespace Hub.Core
 
         private AdvancedNetworkInterface(NetworkInterface adapter) => this.adapter = adapter;
 
-        public static IEnumerable<AdvancedNetworkInterface> GetNetworkInterfaces() =>
-            NetworkInterface.GetAllNetworkInterfaces().Select(x => new AdvancedNetworkInterface(x)).ToList();
+        /// <summary>
+        /// Only the adapters that have a configuration to change; the loopback pseudo-interface has none.
+        /// </summary>
+        public static IEnumerable<AdvancedNetworkInterface> GetNetworkInterfaces()
+        {
+            var configured = GetConfigurations().Select(x => (string)x["SettingID"]).ToList();
+            return NetworkInterface.GetAllNetworkInterfaces().Where(x => configured.Contains(x.Id)).Select(x => new AdvancedNetworkInterface(x)).ToList();
+        }
 
         public string Id => adapter.Id;
         public string Name => adapter.Name;
@@ -58,13 +65,21 @@ namespace Hub.Core
 
         private static bool IsIPv4(IPAddress address) => address.AddressFamily == AddressFamily.InterNetwork;
 
-        private void Invoke(string method, params object[] args)
+        private static List<ManagementObject> GetConfigurations()
         {
             using (var configurations = new ManagementClass("Win32_NetworkAdapterConfiguration"))
-            {
-                var configuration = configurations.GetInstances().Cast<ManagementObject>().First(x => (string)x["SettingID"] == Id);
-                configuration.InvokeMethod(method, args);
-            }
+                return configurations.GetInstances().Cast<ManagementObject>().ToList();
+        }
+
+        /// <summary>
+        /// WMI reports a failure, such as a missing address, as a return value: 0 is done, 1 done
+        /// after a restart; any other value throws.
+        /// </summary>
+        private void Invoke(string method, params object[] args)
+        {
+            var result = (uint)GetConfigurations().First(x => (string)x["SettingID"] == Id).InvokeMethod(method, args);
+            if (result > 1u)
+                throw new Exception($"Unable to {method} on {Name} (error {result}).");
         }
     }
 }

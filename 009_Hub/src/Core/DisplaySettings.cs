@@ -30,7 +30,7 @@ namespace Hub.Core
         public ushort dmSpecVersion;
         public ushort dmDriverVersion;
         /// <summary>
-        /// Left zero by DisplayUtil when this struct is passed to EnumDisplaySettings.
+        /// Set by DisplayUtil to the struct's size before it is passed to EnumDisplaySettings.
         /// </summary>
         public ushort dmSize;
         public ushort dmDriverExtra;
@@ -143,7 +143,7 @@ namespace Hub.Core
 
     public class NativeMethods
     {
-        [DllImport("user32.dll")]
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
         public static extern DISP_CHANGE ChangeDisplaySettingsEx(
             string lpszDeviceName,
             ref DEVMODE lpDevMode,
@@ -171,7 +171,7 @@ namespace Hub.Core
                 ref DISPLAY_DEVICE lpDisplayDevice,
                 uint dwFlags
         );
-        [DllImport("User32.dll")]
+        [DllImport("User32.dll", CharSet = CharSet.Unicode)]
         public static extern bool EnumDisplaySettings(string deviceName, int modeNum, ref DEVMODE devMode);
     }
 }

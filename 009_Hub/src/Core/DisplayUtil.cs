@@ -15,6 +15,7 @@ namespace Hub.Core
             var primaryDevice = new DISPLAY_DEVICE();
             primaryDevice.cb = Marshal.SizeOf<DISPLAY_DEVICE>(primaryDevice);
             var primaryScreen = new DEVMODE();
+            primaryScreen.dmSize = (ushort)Marshal.SizeOf<DEVMODE>();
             NativeMethods.EnumDisplayDevices(null, displayId, ref primaryDevice, 0);
             // Mode -1 (ENUM_CURRENT_SETTINGS) reads the current mode, including the position.
             NativeMethods.EnumDisplaySettings(primaryDevice.DeviceName, -1, ref primaryScreen);
@@ -44,6 +45,7 @@ namespace Hub.Core
                     device.cb = Marshal.SizeOf<DISPLAY_DEVICE>(device);
 
                     var deviceScreen = new DEVMODE();
+                    deviceScreen.dmSize = (ushort)Marshal.SizeOf<DEVMODE>();
                     NativeMethods.EnumDisplaySettings(device.DeviceName, -1, ref deviceScreen);
 
                     // Keeps the layout relative: with the primary at 1920,0, a display at 0,0

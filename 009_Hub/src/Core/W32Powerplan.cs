@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Management;
 
@@ -28,7 +29,16 @@ namespace Hub.Core
                 return searcher.Get().Cast<ManagementObject>().Select(x => new W32Powerplan(x)).ToList();
         }
 
-        public void SetActive() => plan.InvokeMethod("Activate", null);
+        /// <summary>
+        /// Activates the plan with powercfg: Win32_PowerPlan's Activate is not implemented since
+        /// Windows 10 1709. InstanceID reads "Microsoft:PowerPlan\{GUID}".
+        /// </summary>
+        public void SetActive()
+        {
+            var guid = ((string)plan["InstanceID"]).Split('\\').Last().Trim('{', '}');
+            using (var powercfg = Process.Start(new ProcessStartInfo("powercfg", $"/setactive {guid}") { UseShellExecute = false, CreateNoWindow = true }))
+                powercfg.WaitForExit();
+        }
 
         public override string ToString() => Name;
     }
