@@ -18,14 +18,13 @@ namespace TinyIpc.IO
 		void ReadWrite(Func<byte[], byte[]> updateFunc);
 	}
 
-	public class TinyMemoryMappedFile : ITinyMemoryMappedFile, IDisposable
+	public class TinyMemoryMappedFile : ITinyMemoryMappedFile
 	{
 		private const int PollMilliseconds = 50;
 		private static readonly ConcurrentDictionary<string, object> localLocks = new ConcurrentDictionary<string, object>();
 		private readonly string path;
 		private readonly object localLock;
 		private long seenVersion;
-		private volatile bool disposed;
 
 		public event EventHandler FileUpdated;
 
@@ -60,11 +59,9 @@ namespace TinyIpc.IO
 			});
 		}
 
-		public void Dispose() => disposed = true;
-
 		private void Poll()
 		{
-			while (!disposed)
+			while (true)
 			{
 				Thread.Sleep(PollMilliseconds);
 				bool updated;

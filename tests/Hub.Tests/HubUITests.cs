@@ -1,12 +1,16 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Hub.Common;
 using Hub.Common.Extensions;
 using Hub.Core;
+using Hub.Core.Autostart;
 using Hub.Core.FanControl;
 using Hub.UI.Models;
 using Hub.UI.Overlay;
 using Hub.UI.ViewModels;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TinyIpc.IO;
 using Xunit;
@@ -78,11 +82,17 @@ namespace Hub.Tests
 
                 page.SaveCommand.Execute(null);
 
-                Programs.WaitFor(() => File.Exists(folder.File("settings.json")), "the save");
+                // The save runs in the background; a file read while it is written fails or is empty.
+                AutostartEntry reopened = null;
+                Programs.WaitFor(() =>
+                {
+                    try { reopened = new AutostartMenuViewModel(reader).AutostartEntries.SingleOrDefault(); }
+                    catch (Exception e) when (e is JsonException || e is IOException) { }
+                    return reopened != null;
+                }, "the saved entry");
+                Assert.Equal("/tmp/started", reopened.Arguments);
                 var entries = JObject.Parse(File.ReadAllText(folder.File("settings.json")))["settings"]["autostart"]["entries"];
                 Assert.Equal("/usr/bin/touch", (string)Assert.Single(entries)["fileName"]);
-                var reopened = Assert.Single(new AutostartMenuViewModel(reader).AutostartEntries);
-                Assert.Equal("/tmp/started", reopened.Arguments);
             }
         }
 
