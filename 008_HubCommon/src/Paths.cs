@@ -44,7 +44,7 @@ namespace Hub.Common
             /// </summary>
             public static string LicFileFolder { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"AV Daldetor\Brasarix\check\");
             public static string DesktopLinkFile { get; } = Path.Combine(DesktopFolder, "Brasarix.lnk");
-            public static string DefaultInstallPath { get; } = @"C:\Program Files\AV Daldetor\Brasarix;";
+            public static string DefaultInstallPath { get; } = @"C:\Program Files\AV Daldetor\Brasarix";
         }
 
         public static class Exe

@@ -9,23 +9,25 @@ namespace Hub.Common
     public static class PermElevator
     {
         /// <summary>
-        /// Returns only when the process is already elevated and a task for this exe path exists.
-        /// Every other path exits this process.
+        /// Returns only when the process is already elevated and, with registerElevationTask, a
+        /// task for this exe path exists. Every other path exits this process.
         /// </summary>
         public static void ElevateSelf(bool registerElevationTask = false)
         {
             var hubPath = Process.GetCurrentProcess().MainModule.FileName;
             var hubName = Path.GetFileNameWithoutExtension(hubPath);
+            var isProcAdmin = (new WindowsPrincipal(WindowsIdentity.GetCurrent())).IsInRole(WindowsBuiltInRole.Administrator);
 
             if (!registerElevationTask)
             {
-                // RestartAsAdmin always exits, so the task handling below is skipped.
-                RestartAsAdmin(hubPath);
+                // Without the task only elevation is asked for; RestartAsAdmin always exits.
+                if (!isProcAdmin)
+                    RestartAsAdmin(hubPath);
+                return;
             }
 
             var taskName = hubName + "ElevationTask";
             Microsoft.Win32.TaskScheduler.Task task = TaskService.Instance?.GetTask(taskName);
-            var isProcAdmin = (new WindowsPrincipal(WindowsIdentity.GetCurrent())).IsInRole(WindowsBuiltInRole.Administrator);
 
             // check for existing task and if the app path matches
             if (task?.Definition.Actions[0] is ExecAction action && action.Path != hubPath)

@@ -53,7 +53,7 @@ namespace Hub.Common.Extensions
 		}
 		public static IEnumerable<T> Each<T>(this IEnumerable<T> source, Action<T> action)
 		{
-			var iter = source.GetEnumerator();
+			using var iter = source.GetEnumerator();
 			while (iter.MoveNext())
 			{
 				action?.Invoke(iter.Current);

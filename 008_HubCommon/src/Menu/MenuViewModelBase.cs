@@ -26,6 +26,8 @@ namespace Hub.Common.Menu
 		{
 			var navPathElements = navPath.Split('.');
 			var menuItem = MenuItems.FirstOrDefault(x => x.Name == navPathElements[0]);
+			// A name that no menu item has leaves the page as it is.
+			if (menuItem == null) return;
 			Set(nameof(SelectedMenuItem), ref selectedMenuItem, menuItem);
 			menuItem.InvokeSelectionCallback(navPathElements.Skip(1).ToArray());
 		}
