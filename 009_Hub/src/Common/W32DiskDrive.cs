@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Management;
+using System.Text.RegularExpressions;
 
 namespace Hub.Common
 {
@@ -25,9 +26,8 @@ namespace Hub.Common
             foreach (var drive in searcher.Get())
             {
                 string devIdStr = drive["DeviceID"].ToString();
-                // Keeps only the last character of the device id, so a path ending in
-                // "PHYSICALDRIVE3" gives 3; a two-digit drive number such as 12 gives 2.
-                int devId = Convert.ToInt32(devIdStr[devIdStr.Length - 1].ToString());
+                // Takes the number that ends the device id, so "PHYSICALDRIVE12" gives 12.
+                int devId = Convert.ToInt32(Regex.Match(devIdStr, @"\d+$").Value);
                 yield return new W32DiskDrive(devId, drive["Caption"].ToString());
             }
         }
@@ -54,10 +54,10 @@ namespace Hub.Common
                             if (o2?["Name"].ToString()[0] == driveLetter)
                             {
                                 string devIdStr = drive["DeviceID"].ToString();
-                                // Same last-character rule as the USB listing, so both methods
-                                // give equal numbers for the same disk.
-                                char devId = devIdStr[devIdStr.Length - 1];
-                                return Convert.ToInt32(devId.ToString());
+                                // Same rule as the USB listing, so both methods give equal
+                                // numbers for the same disk.
+                                string devId = Regex.Match(devIdStr, @"\d+$").Value;
+                                return Convert.ToInt32(devId);
                             }
                         }
                     }

@@ -20,7 +20,8 @@ namespace Hub.Core
             try
             {
                 var newLanguage = new CultureInfo(lcid);
-                InputLanguage.CurrentInputLanguage = InputLanguage.FromCulture(newLanguage);
+                // FromCulture gives null for a language that is not installed.
+                InputLanguage.CurrentInputLanguage = InputLanguage.FromCulture(newLanguage) ?? throw new ArgumentException("Input language not installed.", nameof(lcid));
                 return true;
             }
             catch

@@ -132,8 +132,7 @@ namespace Hub.Core
             {
                 string name = share["Name"].ToString();
                 string path = share["Path"].ToString();
-                // ToString throws if any share has a null Description.
-                string caption = share["Description"].ToString();
+                string caption = share["Description"]?.ToString();
 
                 yield return new W32NetShare { Name = name, Directory = path, Description = caption };
             }
@@ -142,7 +141,7 @@ namespace Hub.Core
         private static IEnumerable<ManagementObject> GetSharedFolderMOs()
         {
             string q = "select * from win32_share";
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(q);
+            using ManagementObjectSearcher searcher = new ManagementObjectSearcher(q);
 
             foreach (ManagementObject share in searcher.Get())
             {

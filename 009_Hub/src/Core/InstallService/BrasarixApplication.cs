@@ -32,20 +32,18 @@ namespace Hub.Core.InstallService
         {
             try
             {
-                var installBaseStr = string.Empty;
+                string installBaseStr = null;
                 var rKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                 rKey = rKey.OpenSubKey(@"SOFTWARE\AV Daldetor\Brasarix");
                 if (rKey != null)
                 {
                     // Install Bases holds paths separated by ';'; empty entries and folders that
                     // no longer exist are dropped.
-                    installBaseStr = rKey.GetValue("Install Bases").ToString();
+                    installBaseStr = rKey.GetValue("Install Bases")?.ToString();
                     rKey.Close();
                 }
 
-                // installBaseStr starts empty, not null, so when the key is missing an empty list
-                // is returned and the default path fallback is not used; the fallback is reached
-                // only when an exception is thrown.
+                // Without the key or its value the default install path is used.
                 if (installBaseStr != null)
                 {
                     // The filter is lazy, so the Directory.Exists checks run when the caller

@@ -58,12 +58,16 @@ namespace Hub.Manager.Service
         {
             // Ends the hosting process directly, without the service control manager; a process
             // shared by several services stops them all.
-            GetProcess(service).Kill();
+            GetProcess(service)?.Kill();
         }
 
+        /// <summary>
+        /// Null when the service runs in no process, since process id 0 is the system idle process.
+        /// </summary>
         public static Process GetProcess(this ServiceController service)
         {
-            return Process.GetProcessById(GetProcessID(service));
+            var processId = GetProcessID(service);
+            return processId == 0 ? null : Process.GetProcessById(processId);
         }
 
         public static int GetProcessID(this ServiceController service)
@@ -77,10 +81,9 @@ namespace Hub.Manager.Service
 
             string query = "SELECT PROCESSID FROM WIN32_SERVICE WHERE NAME = '" + EscapeWql(serviceName) + "'";
 
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+            using ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
 
-            // If no service matches, the result stays 0, and GetProcessById(0) does not return the
-            // service.
+            // If no service matches, the result stays 0; a stopped service reports 0 as well.
             foreach (var obj in searcher.Get())
             {
                 result = (uint)obj["PROCESSID"];
