@@ -18,10 +18,10 @@ namespace HotkeyAgentLL
 		public void MoveToPointWithMagic(System.Drawing.Point p)
 		{
 			// AppliedDPI 96 is 100% scaling; 144 gives 1.5.
-			var dpiScale = double.Parse(Microsoft.Win32.Registry.GetValue(@"HKEY_CURRENT_USER\Control Panel\Desktop\WindowMetrics", "AppliedDPI", "1.0").ToString()) / 96.0;
+			var dpiScale = double.Parse(Microsoft.Win32.Registry.GetValue(@"HKEY_CURRENT_USER\Control Panel\Desktop\WindowMetrics", "AppliedDPI", "96").ToString()) / 96.0;
 			// Converts screen pixels to WPF units; ActualWidth stays zero before layout.
 			this.Left = (p.X / dpiScale) - this.ActualWidth / 2;
-			this.Top = (p.Y / dpiScale) - (this.ActualHeight / 2) * dpiScale;
+			this.Top = (p.Y / dpiScale) - this.ActualHeight / 2;
 		}
 	}
 }

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Management;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
@@ -73,20 +74,23 @@ namespace Hub.Core.KeyboardHook
                 if (isSureToUnloadEdids)
                 {
                     isSureToUnloadEdids = false;
-                    // The unload is posted rather than run inline so the hook callback can return
-                    // first; it relies on the hook thread having a synchronization context from
-                    // its message loop.
-                    SynchronizationContext.Current.Post(o =>
+                    // The unload runs on a pool thread rather than inline so the hook callback can
+                    // return first; a callback that blocks past the system's timeout loses the hook.
+                    Task.Run(() =>
                     {
                         UnloadEDIDs();
-                    }, null);
+                    });
                 }
                 else
                 {
-                    var res = System.Windows.Forms.MessageBox.Show($"This will unload all EDIDs. Continue?", "Unload EDIDs", System.Windows.Forms.MessageBoxButtons.YesNo);
-                    if (res == System.Windows.Forms.DialogResult.Yes) {
-                        UnloadEDIDs();
-                    }
+                    // The question waits for the user, so it is asked off the hook thread too.
+                    Task.Run(() =>
+                    {
+                        var res = System.Windows.Forms.MessageBox.Show($"This will unload all EDIDs. Continue?", "Unload EDIDs", System.Windows.Forms.MessageBoxButtons.YesNo);
+                        if (res == System.Windows.Forms.DialogResult.Yes) {
+                            UnloadEDIDs();
+                        }
+                    });
                 }
                 e.Handled = true;
             });
