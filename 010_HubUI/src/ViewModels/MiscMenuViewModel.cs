@@ -76,7 +76,7 @@ namespace Hub.UI.ViewModels
         {
             try
             {
-                RegistryKey reg = Registry.LocalMachine.OpenSubKey(@"SYSTEM\ControlSet001\Control\GraphicsDrivers", true);
+                using RegistryKey reg = Registry.LocalMachine.OpenSubKey(@"SYSTEM\ControlSet001\Control\GraphicsDrivers", true);
                 // If the first delete fails, the second is not attempted.
                 reg.DeleteSubKeyTree("Connectivity");
                 reg.DeleteSubKeyTree("Configuration");
@@ -93,12 +93,20 @@ namespace Hub.UI.ViewModels
         /// </summary>
         private void RunAlignmentTool()
         {
-            Process p = new Process();
+            try
+            {
+                using Process p = new Process();
+                using Process current = Process.GetCurrentProcess();
 
-            string appPath = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+                string appPath = Path.GetDirectoryName(current.MainModule.FileName);
 
-            p.StartInfo.FileName = Path.Combine(appPath, "AlignmentTool.exe");
-            p.Start();
+                p.StartInfo.FileName = Path.Combine(appPath, "AlignmentTool.exe");
+                p.Start();
+            }
+            catch (Exception x)
+            {
+                Messenger.Default.Send(new SnackbarInformationMessage(x.Message));
+            }
         }
 
         /// <summary>
@@ -137,15 +145,22 @@ namespace Hub.UI.ViewModels
         {
             Task.Factory.StartNew(() =>
             {
-                if (showBlack)
+                try
                 {
-                    W32Wallpaper.SetColor(Color.Black);
-                    Messenger.Default.Send(new SnackbarInformationMessage("All displays were set to black."));
+                    if (showBlack)
+                    {
+                        W32Wallpaper.SetColor(Color.Black);
+                        Messenger.Default.Send(new SnackbarInformationMessage("All displays were set to black."));
+                    }
+                    else
+                    {
+                        W32Wallpaper.SetImage(Paths.Resources.MainBackgroundFile, WallpaperStyle.Fill);
+                        Messenger.Default.Send(new SnackbarInformationMessage("Default wallpaper set."));
+                    }
                 }
-                else
+                catch (Exception x)
                 {
-                    W32Wallpaper.SetImage(Paths.Resources.MainBackgroundFile, WallpaperStyle.Fill);
-                    Messenger.Default.Send(new SnackbarInformationMessage("Default wallpaper set."));
+                    Messenger.Default.Send(new SnackbarInformationMessage(x.Message));
                 }
             });
         }

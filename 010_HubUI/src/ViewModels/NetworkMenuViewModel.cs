@@ -11,6 +11,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
+using System.Windows;
 using System.Windows.Input;
 
 namespace Hub.UI.ViewModels
@@ -50,13 +51,14 @@ namespace Hub.UI.ViewModels
         public NetworkMenuViewModel()
         {
             SelectedInterfaceConfig = new NetworkMenuConfigModel();
-            ApplyButtonCommand = new RelayCommand(Apply);
+            // Nothing is applied while no adapter is selected, e.g. after the selected one is gone.
+            ApplyButtonCommand = new RelayCommand(Apply, () => SelectedInterface != null);
             CloseButtonCommand = new RelayCommand(() => Environment.Exit(0));
 
             RefreshInterfaces();
-            // This event is raised on a thread-pool thread, so the refresh also runs off the UI
-            // thread.
-            NetworkChange.NetworkAddressChanged += (s, e) => RefreshInterfaces();
+            // This event is raised on a thread-pool thread, so the refresh is handed to the UI
+            // thread, where Apply refreshes too.
+            NetworkChange.NetworkAddressChanged += (s, e) => Application.Current.Dispatcher.Invoke(RefreshInterfaces);
         }
 
         /// <summary>

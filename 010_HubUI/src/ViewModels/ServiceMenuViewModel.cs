@@ -78,8 +78,9 @@ namespace Hub.UI.ViewModels
                     {
                         string desc = node.Attributes["desc"]?.InnerText;
 
-                        // Every child of a group is taken as a service, whatever its node name.
-                        var tmp = new CustomServiceGroup(desc, node.ChildNodes.Cast<XmlNode>().Select(x =>
+                        // Every element in a group is taken as a service, whatever its name;
+                        // comments and text are skipped.
+                        var tmp = new CustomServiceGroup(desc, node.ChildNodes.OfType<XmlElement>().Select(x =>
                         {
                             bool.TryParse(x.Attributes["noStart"]?.InnerText, out bool noStart);
                             string duuid = x.Attributes["name"]?.InnerText.Replace("$$$", sluid);

@@ -1,4 +1,6 @@
 using GalaSoft.MvvmLight;
+using GalaSoft.MvvmLight.Messaging;
+using Hub.Common.Messages;
 using Hub.Manager.Service;
 using System;
 using System.Collections.Generic;
@@ -152,9 +154,9 @@ public class CustomServiceGroup : ObservableObject
                 if (!serviceController.HasStateInTime(desiredStatus, timeout))
                     throw new Exception("Operation timeout while setting " + serviceController.ServiceName + " into state " + desiredStatus.ToString().ToLower() + ".");
             }
-            catch (Exception)
+            catch (Exception x)
             {
-
+                Messenger.Default.Send(new SnackbarInformationMessage(x.Message));
             }
         }
     }
