@@ -15,10 +15,10 @@ namespace FanControl
         /// <param name="args">The command line arguments.</param>
         static void Main(string[] args)
         {
-            using (SingleInstance SingleInstance = new SingleInstance("{09AFE7E5-690A-4B3A-9170-C589B19344A2}"))
+            using (SingleInstance singleInstance = new SingleInstance("{09AFE7E5-690A-4B3A-9170-C589B19344A2}"))
             {
                 // A second copy skips everything and exits at once.
-                if (!SingleInstance.AlreadyRunning)
+                if (!singleInstance.AlreadyRunning)
                 {
                     new FanControlService().Run();
                     // Main has no other way to stay alive after Run returns, so it blocks forever;

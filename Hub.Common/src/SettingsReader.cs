@@ -54,9 +54,9 @@ namespace Hub.Common
         {
             protected override string ResolvePropertyName(string propertyName)
             {
-                return ToCamelCasePLSCHANGE(propertyName);
+                return ToCamelCase(propertyName);
             }
-            private static string ToCamelCasePLSCHANGE(string text) => string.IsNullOrWhiteSpace(text) ? string.Empty : char.ToLowerInvariant(text[0]) + text.Substring(1);
+            private static string ToCamelCase(string text) => string.IsNullOrWhiteSpace(text) ? string.Empty : char.ToLowerInvariant(text[0]) + text.Substring(1);
         }
 
 

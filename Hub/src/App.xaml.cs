@@ -25,7 +25,7 @@ public partial class App
         // Without -p the Installs page under Settings is shown first.
         var type = "ui";
 
-        var o = new OptionSet {
+        var options = new OptionSet {
             {
                 "t|type=", x => {
                     type = x;
@@ -46,7 +46,7 @@ public partial class App
         };
 
         // Arguments not matched by any option are returned rather than rejected.
-        var categories = o.Parse(e.Args);
+        var categories = options.Parse(e.Args);
 
         // Elevation runs before setup and before any window exists, so both run with the raised
         // rights.

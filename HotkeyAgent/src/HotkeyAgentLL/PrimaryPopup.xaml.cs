@@ -15,7 +15,7 @@ namespace HotkeyAgentLL
 			InitializeComponent();
 		}
 
-		public void MoveToPointWithMagic(System.Drawing.Point p)
+		public void CenterOnScreenPoint(System.Drawing.Point p)
 		{
 			// AppliedDPI 96 is 100% scaling; 144 gives 1.5.
 			var dpiScale = double.Parse(Microsoft.Win32.Registry.GetValue(@"HKEY_CURRENT_USER\Control Panel\Desktop\WindowMetrics", "AppliedDPI", "96").ToString()) / 96.0;

@@ -36,7 +36,7 @@ namespace Hub.Core.KeyboardHook
         private const int SW_HIDE = 0;
 
         private static bool isSureToUnloadEdids = false;
-        private static PrimaryPopup primpop;
+        private static PrimaryPopup primaryPopup;
 
         public static void Run()
         {
@@ -51,21 +51,21 @@ namespace Hub.Core.KeyboardHook
 
             globalKeyboardHook.RegisterHotkeyHook(Key.P, ModifierKeys.Windows, (e) =>
             {
-                if (primpop == null) primpop = new PrimaryPopup();
+                if (primaryPopup == null) primaryPopup = new PrimaryPopup();
                 // The popup stays hidden while Win is held and the cursor hops screens; on
                 // releasing Win the screen now under the cursor becomes primary.
                 if (e.IsReleased)
                 {
-                    primpop.Hide();
+                    primaryPopup.Hide();
                     // PointToScreenIndex falls back to 0 when the cursor is on no screen, so the
                     // first screen in Screen.AllScreens is then chosen.
                     DisplayUtil.SetAsPrimaryDisplay((uint)PointToScreenIndex(Cursor.Position));
                 }
                 else
                 {
-                    MoveCurserToNextDisplayIndex();
-                    primpop.MoveToPointWithMagic(System.Windows.Forms.Control.MousePosition);
-                    primpop.Show();
+                    MoveCursorToNextDisplayIndex();
+                    primaryPopup.CenterOnScreenPoint(System.Windows.Forms.Control.MousePosition);
+                    primaryPopup.Show();
                 }
                 e.Handled = true;
             }, ModifierKeys.Windows);
@@ -152,10 +152,10 @@ namespace Hub.Core.KeyboardHook
 
         private static int PointToScreenIndex(Point mousePoint)
         {
-            var arrAllScreens = Screen.AllScreens;
-            for (int i = 0; i < arrAllScreens.Length; i++)
+            var allScreens = Screen.AllScreens;
+            for (int i = 0; i < allScreens.Length; i++)
             {
-                if (arrAllScreens[i].Bounds.Contains(mousePoint))
+                if (allScreens[i].Bounds.Contains(mousePoint))
                     return i;
             }
 
@@ -167,11 +167,11 @@ namespace Hub.Core.KeyboardHook
         /// </summary>
         private static Screen PointToScreen(Point mousePoint)
         {
-            var arrAllScreens = Screen.AllScreens;
-            for (int i = 0; i < arrAllScreens.Length; i++)
+            var allScreens = Screen.AllScreens;
+            for (int i = 0; i < allScreens.Length; i++)
             {
-                if (arrAllScreens[i].Bounds.Contains(mousePoint))
-                    return arrAllScreens[i];
+                if (allScreens[i].Bounds.Contains(mousePoint))
+                    return allScreens[i];
             }
 
             return null;
@@ -187,24 +187,24 @@ namespace Hub.Core.KeyboardHook
             }
         }
 
-        private static void MoveCurserToNextDisplayIndex()
+        private static void MoveCursorToNextDisplayIndex()
         {
-            var scale_ovr = 1d;
-            // With scale_ovr at 1 the factor is 100 / 100 = 1, so bounds are used unscaled; at
+            var scaleOverride = 1d;
+            // With scaleOverride at 1 the factor is 100 / 100 = 1, so bounds are used unscaled; at
             // 1.25 it would be 0.8.
-            var scale_fact = 100d / (100d*scale_ovr);
+            var scaleFactor = 100d / (100d*scaleOverride);
 
             var screens = Screen.AllScreens;
             // Wraps to the first screen after the last, e.g. with 3 screens index 2 goes to 0.
             var nextIndex =(PointToScreenIndex(Cursor.Position)+1)%screens.Length;
-            var cScreen = screens[nextIndex];
-            var bounds = cScreen.Bounds;
+            var nextScreen = screens[nextIndex];
+            var bounds = nextScreen.Bounds;
 
-            var t = bounds.X * scale_fact;
-            var l = bounds.Y * scale_fact;
-            var w = bounds.Width * scale_fact;
-            var h = bounds.Height * scale_fact;
-            SetCursorPos((int)(t + w / 2.0), (int)(l + h / 2.0));
+            var left = bounds.X * scaleFactor;
+            var top = bounds.Y * scaleFactor;
+            var width = bounds.Width * scaleFactor;
+            var height = bounds.Height * scaleFactor;
+            SetCursorPos((int)(left + width / 2.0), (int)(top + height / 2.0));
         }
 
         private static void CenterMouseOnPrimary()
@@ -302,16 +302,16 @@ namespace Hub.Core.KeyboardHook
             // match.
             if (modifiers == ModifierKeys.None) return Keyboard.Modifiers == ModifierKeys.None && !Keyboard.IsKeyDown(Key.LWin) && !Keyboard.IsKeyDown(Key.RWin);
 
-            var isWinRequiered = (modifiers & ModifierKeys.Windows) != 0;
+            var isWinRequired = (modifiers & ModifierKeys.Windows) != 0;
             var isWinDown = Keyboard.IsKeyDown( Key.LWin) || Keyboard.IsKeyDown(Key.RWin);
 
             // Keyboard.Modifiers does not track the Windows keys, so Win is removed from the
             // required set and checked separately against LWin and RWin.
-            var system = modifiers ^ (isWinRequiered?ModifierKeys.Windows:ModifierKeys.None);
+            var system = modifiers ^ (isWinRequired?ModifierKeys.Windows:ModifierKeys.None);
             bool isSystemMatch = Keyboard.Modifiers == system;
 
 
-            return isWinRequiered ? (isWinDown && isSystemMatch) : isSystemMatch;
+            return isWinRequired ? (isWinDown && isSystemMatch) : isSystemMatch;
         }
 
         private IntPtr HookCallback(int nCode, IntPtr wParam, IntPtr lParam)

@@ -80,20 +80,20 @@ namespace Hub.Core
                 everyoneTrustee["Name"] = "Everyone";
                 everyoneTrustee["SID"] = sidArray;
 
-                ManagementObject dacl = new ManagementClass(new ManagementPath("Win32_Ace"), null);
+                ManagementObject ace = new ManagementClass(new ManagementPath("Win32_Ace"), null);
                 // 2032127 (0x1F01FF) is the full-control access mask.
-                dacl["AccessMask"] = 2032127;
-                dacl["AceFlags"] = AceFlags.ObjectInherit | AceFlags.ContainerInherit;
-                dacl["AceType"] = AceType.AccessAllowed;
-                dacl["Trustee"] = everyoneTrustee;
+                ace["AccessMask"] = 2032127;
+                ace["AceFlags"] = AceFlags.ObjectInherit | AceFlags.ContainerInherit;
+                ace["AceType"] = AceType.AccessAllowed;
+                ace["Trustee"] = everyoneTrustee;
 
                 ManagementObject securityDescriptor = new ManagementClass(new ManagementPath("Win32_SecurityDescriptor"), null);
                 // Without SE_DACL_PRESENT the DACL set below would not be applied.
                 securityDescriptor["ControlFlags"] = 4; // SE_DACL_PRESENT 
-                securityDescriptor["DACL"] = new object[] { dacl };
-                ManagementObject Win32Share = new ManagementObject(managementClass.Path + $".Name='{share.Name}'");
+                securityDescriptor["DACL"] = new object[] { ace };
+                ManagementObject win32Share = new ManagementObject(managementClass.Path + $".Name='{share.Name}'");
                 // Int32.MaxValue is passed as the maximum allowed connections.
-                Win32Share.InvokeMethod("SetShareInfo", new object[] { Int32.MaxValue, Description, securityDescriptor });
+                win32Share.InvokeMethod("SetShareInfo", new object[] { Int32.MaxValue, Description, securityDescriptor });
             }
         }
 
@@ -132,9 +132,9 @@ namespace Hub.Core
             {
                 string name = share["Name"].ToString();
                 string path = share["Path"].ToString();
-                string caption = share["Description"]?.ToString();
+                string description = share["Description"]?.ToString();
 
-                yield return new W32NetShare { Name = name, Directory = path, Description = caption };
+                yield return new W32NetShare { Name = name, Directory = path, Description = description };
             }
         }
 

@@ -48,7 +48,7 @@ namespace Hub.UI.Overlay
 
             // Refreshes every 3 seconds so adapter and display changes appear even without a
             // settings update.
-            SetupOverlayCoroutine();
+            SetupRefreshTimer();
         }
 
         private void OverlayConnection_FileUpdated()
@@ -57,7 +57,7 @@ namespace Hub.UI.Overlay
             Update();
         }
 
-        private void SetupOverlayCoroutine()
+        private void SetupRefreshTimer()
         {
             var timer = new DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(3000);
@@ -121,25 +121,25 @@ namespace Hub.UI.Overlay
             if (overlayInterface.ShowBrasarixVersion)
             {
                 yield return new OverlayEntry() { Text = "" };
-                OverlayEntry pxEntry = null;
+                OverlayEntry versionEntry = null;
                 try
                 {
                     // The version shown is the install whose exe is the default handler for .avp
                     // files. With no handler, the section holds only a spacer.
-                    var defPx = ProgDefault.GetDefaultProgForExt(".avp");
-                    if (defPx != null)
+                    var defaultExePath = ProgDefault.GetDefaultProgForExt(".avp");
+                    if (defaultExePath != null)
                     {
-                        var sameversions = BrasarixInstallService.GetLocalInstalls(true).Where(x => x.ExePath == defPx);
+                        var sameversions = BrasarixInstallService.GetLocalInstalls(true).Where(x => x.ExePath == defaultExePath);
                         
-                        pxEntry = new OverlayEntry() { Text = $"Brasarix: {sameversions.FirstOrDefault()?.Version}" };
+                        versionEntry = new OverlayEntry() { Text = $"Brasarix: {sameversions.FirstOrDefault()?.Version}" };
                     }
                 }
                 catch(Exception e)
                 {
-                    pxEntry = new OverlayEntry() { Text = $"Brasarix: -" };
+                    versionEntry = new OverlayEntry() { Text = $"Brasarix: -" };
                 }
-                if(pxEntry != null)
-                    yield return pxEntry;
+                if(versionEntry != null)
+                    yield return versionEntry;
             }
         }
 

@@ -95,13 +95,13 @@ namespace Hub.UI.ViewModels
         {
             try
             {
-                using Process p = new Process();
+                using Process alignmentTool = new Process();
                 using Process current = Process.GetCurrentProcess();
 
                 string appPath = Path.GetDirectoryName(current.MainModule.FileName);
 
-                p.StartInfo.FileName = Path.Combine(appPath, "AlignmentTool.exe");
-                p.Start();
+                alignmentTool.StartInfo.FileName = Path.Combine(appPath, "AlignmentTool.exe");
+                alignmentTool.Start();
             }
             catch (Exception x)
             {

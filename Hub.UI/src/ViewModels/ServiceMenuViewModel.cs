@@ -44,7 +44,7 @@ namespace Hub.UI.ViewModels
 
             // Service names in the file may contain "$$$", which is replaced by this LUID to get
             // per-user service names.
-            string sluid = ServiceControllerExtentions.GetServiceLUID();
+            string serviceLuid = ServiceControllerExtentions.GetServiceLUID();
 
             XmlDocument doc = new XmlDocument();
             try
@@ -57,7 +57,7 @@ namespace Hub.UI.ViewModels
                         string name = node.Attributes["name"]?.InnerText;
                         // A service node without a name attribute throws here; the outer catch
                         // then stops the load, returning only the entries read before it.
-                        name = name.Replace("$$$", sluid);
+                        name = name.Replace("$$$", serviceLuid);
                         string desc = node.Attributes["desc"]?.InnerText;
                         // When no description is given, the service name is shown instead.
                         if (desc == null) desc = name;
@@ -83,9 +83,9 @@ namespace Hub.UI.ViewModels
                         var tmp = new CustomServiceGroup(desc, node.ChildNodes.OfType<XmlElement>().Select(x =>
                         {
                             bool.TryParse(x.Attributes["noStart"]?.InnerText, out bool noStart);
-                            string duuid = x.Attributes["name"]?.InnerText.Replace("$$$", sluid);
+                            string name = x.Attributes["name"]?.InnerText.Replace("$$$", serviceLuid);
 
-                            return new ServiceControllerDetail(ServiceControllerExtentions.GetServiceIfExists(duuid))
+                            return new ServiceControllerDetail(ServiceControllerExtentions.GetServiceIfExists(name))
                             {
                                 DoNotStart = noStart
                             };

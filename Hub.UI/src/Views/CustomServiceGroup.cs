@@ -30,10 +30,10 @@ public class CustomServiceGroup : ObservableObject
     {
         get
         {
-            var _val = false;
+            var anyRunning = false;
             // The group counts as running if any of its services is running, not all of them.
-            ServiceController.ToList().ForEach(x => _val = _val || x.ServiceController.Status == ServiceControllerStatus.Running);
-            return _val;
+            ServiceController.ToList().ForEach(x => anyRunning = anyRunning || x.ServiceController.Status == ServiceControllerStatus.Running);
+            return anyRunning;
         }
         // The assigned value is never stored. Setting it starts or stops the group on a background
         // task, then raises IsRunning and ButtonText so the getters re-read the real service states.
@@ -98,7 +98,7 @@ public class CustomServiceGroup : ObservableObject
         {
             // DoNotStart services are still set to Manual on start but are not started. They skip
             // the state checks, so the timeout check compares against their current status.
-            bool DoNotStart = service.DoNotStart;
+            bool doNotStart = service.DoNotStart;
             ServiceController serviceController = service.ServiceController;
 
             try
@@ -110,7 +110,7 @@ public class CustomServiceGroup : ObservableObject
                 // Defaults to the current status, so an unchecked service passes the wait at once.
                 ServiceControllerStatus desiredStatus = serviceController.Status;
 
-                if (!DoNotStart)
+                if (!doNotStart)
                 {
                     switch (action)
                     {
@@ -131,7 +131,7 @@ public class CustomServiceGroup : ObservableObject
                 if (action == "start")
                 {
                     serviceController.ChangeStartMode("Manual");
-                    if (!DoNotStart)
+                    if (!doNotStart)
                         serviceController.Start();
                 }
 

@@ -56,7 +56,7 @@ namespace Hub.Core.InstallService
             return Directory.Exists(Paths.Brasarix.DefaultInstallPath) ? new List<string>() { Paths.Brasarix.DefaultInstallPath } : new List<string>();
         }
 
-        static IEnumerable<string> GetVaildBrasarixVersionsFromBasePath(string path)
+        static IEnumerable<string> GetValidBrasarixVersionsFromBasePath(string path)
         {
             foreach (var dir in Directory.GetDirectories(path))
             {
@@ -102,7 +102,7 @@ namespace Hub.Core.InstallService
             if (bases == null) return;
             foreach (var p in bases)
             {
-                foreach (var exePath in GetVaildBrasarixVersionsFromBasePath(p))
+                foreach (var exePath in GetValidBrasarixVersionsFromBasePath(p))
                 {
                     try
                     {
@@ -125,11 +125,11 @@ namespace Hub.Core.InstallService
 
         public static BrasarixLocalInstall GetGlobalVersion()
         {
-            var defPx = ProgDefault.GetDefaultProgForExt(".avp");
-            if (defPx == null) return null;
+            var defaultExePath = ProgDefault.GetDefaultProgForExt(".avp");
+            if (defaultExePath == null) return null;
             // The default program for .avp is matched against each install's exact path after a
             // fresh reload.
-            return GetLocalInstalls(true).Where(x => x.ExePath == defPx).FirstOrDefault();
+            return GetLocalInstalls(true).Where(x => x.ExePath == defaultExePath).FirstOrDefault();
         }
 
         public static IEnumerable<BrasarixLocalInstall> GetLocalInstalls(bool reload = false)
