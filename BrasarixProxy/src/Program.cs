@@ -11,7 +11,7 @@ namespace BrasarixProxy
     {
         static void Main(string[] args)
         {
-            var applicationPath = Hub.Core.ProgDefault.GetDefaultProgForExt(".avp");
+            var applicationPath = ProgDefault.GetDefaultProgForExt(".avp");
 
             using (var application = new Process())
             {

@@ -46,7 +46,7 @@ public partial class App
         };
 
         // Arguments not matched by any option are returned rather than rejected.
-        var categories = options.Parse(e.Args);
+        options.Parse(e.Args);
 
         // Elevation runs before setup and before any window exists, so both run with the raised
         // rights.

@@ -86,7 +86,7 @@ namespace Hub.Core.KeyboardHook
                     // The question waits for the user, so it is asked off the hook thread too.
                     Task.Run(() =>
                     {
-                        var res = System.Windows.Forms.MessageBox.Show($"This will unload all EDIDs. Continue?", "Unload EDIDs", System.Windows.Forms.MessageBoxButtons.YesNo);
+                        var res = System.Windows.Forms.MessageBox.Show("This will unload all EDIDs. Continue?", "Unload EDIDs", System.Windows.Forms.MessageBoxButtons.YesNo);
                         if (res == System.Windows.Forms.DialogResult.Yes) {
                             UnloadEDIDs();
                         }
@@ -117,7 +117,7 @@ namespace Hub.Core.KeyboardHook
             globalKeyboardHook.HookKeyboard();
             // Blocks this thread for good; the hook lives on its own STA thread, so the unhook
             // below only runs if this wait is interrupted.
-            Thread.Sleep(-1);
+            Thread.Sleep(Timeout.Infinite);
             globalKeyboardHook.UnhookKeyboard();
         }
 

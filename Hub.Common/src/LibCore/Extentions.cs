@@ -10,7 +10,7 @@ namespace LibCore
             var type = typeof(T);
             // Only methods declared on T itself are found, not inherited ones.
             var method = type.GetTypeInfo().GetDeclaredMethod(methodName);
-            return method.Invoke(obj, args); ;
+            return method.Invoke(obj, args);
         }
     }
 }

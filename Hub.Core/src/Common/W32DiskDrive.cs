@@ -56,8 +56,7 @@ namespace Hub.Common
                                 string devIdStr = drive["DeviceID"].ToString();
                                 // Same rule as the USB listing, so both methods give equal
                                 // numbers for the same disk.
-                                string devId = Regex.Match(devIdStr, @"\d+$").Value;
-                                return Convert.ToInt32(devId);
+                                return Convert.ToInt32(Regex.Match(devIdStr, @"\d+$").Value);
                             }
                         }
                     }

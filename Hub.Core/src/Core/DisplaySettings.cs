@@ -129,7 +129,7 @@ namespace Hub.Core
         /// </summary>
         [MarshalAs(UnmanagedType.U4)]
         public int cb;
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = DEVMODE.CCHDEVICENAME)]
         public string DeviceName;
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 128)]
         public string DeviceString;

@@ -87,8 +87,7 @@ namespace Hub.Core
                 // Throws if the Preload key or value "1" is missing.
                 var keyValue = registry.GetValue("1").ToString();
                 // A value such as "00000409" parses to 1033.
-                var decimalVal = int.Parse(keyValue, NumberStyles.HexNumber);
-                return decimalVal;
+                return int.Parse(keyValue, NumberStyles.HexNumber);
             }
         }
     }

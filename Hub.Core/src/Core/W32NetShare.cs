@@ -42,17 +42,16 @@ namespace Hub.Core
         /// </summary>
         public void Create(bool grantFullAccessToEveryone = false)
         {
-            W32NetShare share = this;
             ManagementClass managementClass = new ManagementClass("Win32_Share");
 
             // Get the parameters for the method
             ManagementBaseObject inParams = managementClass.GetMethodParameters("Create");
 
             // Fill in input paramaters
-            if (share.Description != null)
-                inParams["Description"] = share.Description;
-            inParams["Name"] = share.Name;
-            inParams["Path"] = share.Directory;
+            if (Description != null)
+                inParams["Description"] = Description;
+            inParams["Name"] = Name;
+            inParams["Path"] = Directory;
             inParams["Type"] = 0x0; // Disk Drive
             // A null Access leaves the share with its default permissions.
             inParams["Access"] = null;
@@ -91,7 +90,7 @@ namespace Hub.Core
                 // Without SE_DACL_PRESENT the DACL set below would not be applied.
                 securityDescriptor["ControlFlags"] = 4; // SE_DACL_PRESENT 
                 securityDescriptor["DACL"] = new object[] { ace };
-                ManagementObject win32Share = new ManagementObject(managementClass.Path + $".Name='{share.Name}'");
+                ManagementObject win32Share = new ManagementObject(managementClass.Path + $".Name='{Name}'");
                 // Int32.MaxValue is passed as the maximum allowed connections.
                 win32Share.InvokeMethod("SetShareInfo", new object[] { Int32.MaxValue, Description, securityDescriptor });
             }
@@ -102,15 +101,13 @@ namespace Hub.Core
         /// </summary>
         public void Remove()
         {
-            W32NetShare share = this;
-
             // Only disk shares are visited; every share with a matching name is deleted, and the
             // first failure throws.
             foreach (ManagementObject o in GetSharedFolderMOs())
             {
                 string name = o["Name"].ToString();
 
-                if (name == share.Name)
+                if (name == Name)
                 {
                     // Delete it
                     ManagementBaseObject outParams = o.InvokeMethod("Delete", null, null);

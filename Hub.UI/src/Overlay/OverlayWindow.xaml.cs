@@ -134,9 +134,9 @@ namespace Hub.UI.Overlay
                         versionEntry = new OverlayEntry() { Text = $"Brasarix: {sameversions.FirstOrDefault()?.Version}" };
                     }
                 }
-                catch(Exception e)
+                catch(Exception)
                 {
-                    versionEntry = new OverlayEntry() { Text = $"Brasarix: -" };
+                    versionEntry = new OverlayEntry() { Text = "Brasarix: -" };
                 }
                 if(versionEntry != null)
                     yield return versionEntry;

@@ -70,8 +70,7 @@ namespace Hub.UI.ViewModels
             // the new collection.
             string oldSelectedId = SelectedInterface?.Id;
 
-            IEnumerable<AdvancedNetworkInterface> i = AdvancedNetworkInterface.GetNetworkInterfaces();
-            NetworkInterfaces = i.AsObservableCollection();
+            NetworkInterfaces = AdvancedNetworkInterface.GetNetworkInterfaces().AsObservableCollection();
             // When no adapter was selected before, the first adapter is taken; otherwise the
             // adapter with the old Id is picked again, or null if it is gone.
             SelectedInterface = NetworkInterfaces.FirstOrDefault(x => SelectedInterface == null || x.Id == oldSelectedId);

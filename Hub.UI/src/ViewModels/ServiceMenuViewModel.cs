@@ -64,14 +64,13 @@ namespace Hub.UI.ViewModels
                         // A missing or unparsable noStart attribute leaves noStart false.
                         bool.TryParse(node.Attributes["noStart"]?.InnerText, out bool noStart);
 
-                        var tmp = new CustomServiceGroup(desc, new ServiceControllerDetail[]
+                        ret.Add(new CustomServiceGroup(desc, new ServiceControllerDetail[]
                         {
                             new ServiceControllerDetail(ServiceControllerExtentions.GetServiceIfExists(name))
                             {
                                 DoNotStart = noStart
                             }
-                        });
-                        ret.Add(tmp);
+                        }));
                     }
 
                     if (node.Name == "group")
@@ -80,7 +79,7 @@ namespace Hub.UI.ViewModels
 
                         // Every element in a group is taken as a service, whatever its name;
                         // comments and text are skipped.
-                        var tmp = new CustomServiceGroup(desc, node.ChildNodes.OfType<XmlElement>().Select(x =>
+                        ret.Add(new CustomServiceGroup(desc, node.ChildNodes.OfType<XmlElement>().Select(x =>
                         {
                             bool.TryParse(x.Attributes["noStart"]?.InnerText, out bool noStart);
                             string name = x.Attributes["name"]?.InnerText.Replace("$$$", serviceLuid);
@@ -89,8 +88,7 @@ namespace Hub.UI.ViewModels
                             {
                                 DoNotStart = noStart
                             };
-                        }).ToArray());
-                        ret.Add(tmp);
+                        }).ToArray()));
                     }
                 }
             }

@@ -39,8 +39,6 @@ public class CustomServiceGroup : ObservableObject
         // task, then raises IsRunning and ButtonText so the getters re-read the real service states.
         set
         {
-            var val = value;
-
             Task.Factory.StartNew(() =>
             {
                 // reset
@@ -51,7 +49,7 @@ public class CustomServiceGroup : ObservableObject
                 });
 
                 //action
-                if (val)
+                if (value)
                 {
                     RunServiceAction("start", 3000);
                 }

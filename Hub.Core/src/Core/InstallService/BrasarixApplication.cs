@@ -48,7 +48,7 @@ namespace Hub.Core.InstallService
                 {
                     // The filter is lazy, so the Directory.Exists checks run when the caller
                     // enumerates, outside this try block.
-                    return installBaseStr.ToString().Split(';').Where(x => x.Length > 0 && Directory.Exists(x));
+                    return installBaseStr.Split(';').Where(x => x.Length > 0 && Directory.Exists(x));
                 }
             }
             catch (Exception) {

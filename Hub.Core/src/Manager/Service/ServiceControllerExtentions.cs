@@ -14,26 +14,22 @@ namespace Hub.Manager.Service
         /// </summary>
         public static string GetServiceLUID()
         {
-            string serviceId = ServiceController.GetServices()
+            return ServiceController.GetServices()
                 .Where(x => x.ServiceName.Contains("_"))
                 .Select(x => x.ServiceName.Split('_')[1])
                 .GroupBy(x => x)
                 .Select(x => new { Key = x.Key, Count = x.Count() })
                 .OrderByDescending(x => x.Count)
                 .First().Key;
-
-            return serviceId;
         }
 
         public static ServiceController GetServiceIfExists(string name)
         {
             // SingleOrDefault gives null when no service has this exact name and throws if more
             // than one does.
-            var service = ServiceController.GetServices()
+            return ServiceController.GetServices()
                 .Where(x => x.ServiceName == name)
                 .SingleOrDefault();
-
-            return service;
         }
 
         /// <summary>
